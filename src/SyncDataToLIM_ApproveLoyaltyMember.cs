@@ -274,7 +274,7 @@ public partial class SyncDataToLIM_ApproveLoyaltyMember : System.Web.UI.Page
     {
         GridRedeem.PageIndex = e.NewPageIndex;
         
-        showData("", e.NewPageIndex * 30, "", "");
+        showData(Convert.ToString(Session["sqlOption"]), e.NewPageIndex * 30, "", "");
     }
 
     protected void GridRedeem_RowDataBound(object sender, GridViewRowEventArgs e)

@@ -1,0 +1,22 @@
+CREATE TABLE IF NOT EXISTS membergroup (
+  MemberGroupID INT NOT NULL PRIMARY KEY,
+  MemberGroupName VARCHAR(100) NOT NULL,
+  Deleted TINYINT NOT NULL DEFAULT 0
+);
+CREATE TABLE IF NOT EXISTS members (
+  MemberID INT NOT NULL,
+  LangID INT NOT NULL,
+  MemberCode VARCHAR(50) NOT NULL,
+  MemberFirstName VARCHAR(100),
+  MemberLastName VARCHAR(100),
+  MemberEmail VARCHAR(100),
+  MemberGroupID INT NOT NULL,
+  Deleted TINYINT NOT NULL DEFAULT 0,
+  PRIMARY KEY (MemberID, LangID)
+);
+CREATE TABLE IF NOT EXISTS loyaltymemberinfo (
+  MemberID INT NOT NULL PRIMARY KEY,
+  MemberTypeID INT NOT NULL DEFAULT 0,
+  AuthenStatus INT NOT NULL DEFAULT 0,
+  InsertDateTime DATETIME NOT NULL
+);
