@@ -27,8 +27,11 @@ http {
     server {
         listen 127.0.0.1:8080;
         root $ROOT/src;
-        location /LIM/ { root $ROOT/stubs; include /etc/nginx/fastcgi_params; fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name; fastcgi_param PATH_INFO ""; fastcgi_pass 127.0.0.1:9000; }
-        location / { include /etc/nginx/fastcgi_params; fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name; fastcgi_param PATH_INFO ""; fastcgi_pass 127.0.0.1:9000; }
+        include /etc/nginx/fastcgi_params;
+        fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
+        fastcgi_param PATH_INFO "";
+        location /LIM/ { root $ROOT/stubs; fastcgi_pass 127.0.0.1:9000; }
+        location / { fastcgi_pass 127.0.0.1:9000; }
     }
 }
 CONF

@@ -45,13 +45,15 @@ public class ApproveLoyaltyMemberTests
     static string[] Codes(string html) =>
         Regex.Matches(html, @"<td>(M\d+)</td>").Select(m => m.Groups[1].Value).ToArray();
 
-    // Posts the form of the page last shown, with its hidden fields, the given fields and the search fields as they were.
-    async Task<string> Post(string html, params (string name, string value)[] fields)
+    // Posts the form of the page last shown, with its hidden fields and the given fields.
+    Task<string> Post(string html, params (string name, string value)[] fields) => PostTo(Page, html, fields);
+
+    async Task<string> PostTo(string url, string html, params (string name, string value)[] fields)
     {
         Dictionary<string, string> form = Regex.Matches(html, @"<input type=""hidden"" name=""([^""]+)""[^>]*value=""([^""]*)""")
             .ToDictionary(m => m.Groups[1].Value, m => WebUtility.HtmlDecode(m.Groups[2].Value));
         foreach (var f in fields) form[f.name] = f.value;
-        HttpResponseMessage response = await client.PostAsync(Page, new FormUrlEncodedContent(form));
+        HttpResponseMessage response = await client.PostAsync(url, new FormUrlEncodedContent(form));
         return await response.Content.ReadAsStringAsync();
     }
 
@@ -192,11 +194,7 @@ public class ApproveLoyaltyMemberTests
         Assert.Contains("<option selected=\"selected\" value=\"1\">Gold</option>", form);
         Assert.DoesNotContain("Old", form);
 
-        Dictionary<string, string> fields = Regex.Matches(form, @"<input type=""hidden"" name=""([^""]+)""[^>]*value=""([^""]*)""")
-            .ToDictionary(m => m.Groups[1].Value, m => WebUtility.HtmlDecode(m.Groups[2].Value));
-        fields["ddlMemberGroup"] = "2";
-        fields["btnSave"] = "Save";
-        string saved = await (await client.PostAsync(link, new FormUrlEncodedContent(fields))).Content.ReadAsStringAsync();
+        string saved = await PostTo(link, form, ("ddlMemberGroup", "2"), ("btnSave", "Save"));
 
         Assert.Contains("Save Success", saved);
         Assert.Equal("2", Sql("SELECT MemberGroupID FROM members WHERE MemberID = 1"));
