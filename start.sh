@@ -11,8 +11,7 @@ fi
 service mariadb start
 mariadb -e "CREATE DATABASE IF NOT EXISTS loyalty CHARACTER SET utf8mb4;
     CREATE USER IF NOT EXISTS 'loyalty'@'127.0.0.1' IDENTIFIED BY 'loyalty';
-    CREATE USER IF NOT EXISTS 'loyalty'@'localhost' IDENTIFIED BY 'loyalty';
-    GRANT ALL ON loyalty.* TO 'loyalty'@'127.0.0.1'; GRANT ALL ON loyalty.* TO 'loyalty'@'localhost';"
+    GRANT ALL ON loyalty.* TO 'loyalty'@'127.0.0.1';"
 mariadb loyalty < db/schema.sql
 dotnet build src -c Release
 mkdir -p stubs/LIM/bin && cp src/bin/*.dll stubs/LIM/bin/
