@@ -247,6 +247,7 @@ public partial class SyncDataToLIM_ApproveLoyaltyMember : System.Web.UI.Page
 
             dv = new DataView();
             dv = dt.DefaultView;
+            ViewState["sortExp"] = sortExp;
             if (sortExp != string.Empty)
             {
                 dv.Sort = string.Format("{0} {1}", sortExp, sortDir);
@@ -266,7 +267,7 @@ public partial class SyncDataToLIM_ApproveLoyaltyMember : System.Web.UI.Page
         }
         catch (Exception ex)
         {
-
+            this.Page.ClientScript.RegisterClientScriptBlock(this.Page.GetType(), "Alert", "<script type=\"text/javascript\">alert('No Response');</script>");
         }
     }
 
@@ -274,7 +275,7 @@ public partial class SyncDataToLIM_ApproveLoyaltyMember : System.Web.UI.Page
     {
         GridRedeem.PageIndex = e.NewPageIndex;
         
-        showData(Convert.ToString(Session["sqlOption"]), e.NewPageIndex * 30, "", "");
+        showData(Convert.ToString(Session["sqlOption"]), e.NewPageIndex * 30, Convert.ToString(ViewState["sortExp"]), Convert.ToString(ViewState["sortOrder"]));
     }
 
     protected void GridRedeem_RowDataBound(object sender, GridViewRowEventArgs e)
@@ -324,7 +325,7 @@ public partial class SyncDataToLIM_ApproveLoyaltyMember : System.Web.UI.Page
                 + e.Row.Cells[2].Text + "</a>";
 
             //----Send Zone----//
-            _Singleid = e.Row.Cells[0].Text + "','" + e.Row.Cells[3].Text + " " + e.Row.Cells[4].Text;
+            _Singleid = e.Row.Cells[0].Text + "','" + Uri.EscapeDataString(HttpUtility.JavaScriptStringEncode(HttpUtility.HtmlDecode(e.Row.Cells[3].Text + " " + e.Row.Cells[4].Text)));
             e.Row.Cells[10].Text = "<a href=\"javascript:UpdateSingleRow('" + _Singleid + "');\">Send</a>";
 
             //----Clear Zone----//

@@ -74,10 +74,16 @@ public class ApproveLoyaltyMemberTests
         Assert.Contains("<span style=\"color:black;\">Pending</span>", html);
         Assert.Contains("<span style=\"color:green;\">Send</span>", html);
         Assert.Matches(@"name=""" + Regex.Escape(RadioName(html, 2)) + @""" value=""rdApprove"" checked", html);
-        Assert.Contains("UpdateSingleRow('1','Pending Last1')", html);
-        Assert.Contains("ClearSingleRow('2','Approved Last2')", html);
+        string links = Uri.UnescapeDataString(html);
+        Assert.Contains("UpdateSingleRow('1','Pending Last1')", links);
+        Assert.Contains("ClearSingleRow('2','Approved Last2')", links);
         Assert.Contains("ChangeMemberGroup.aspx?groupId=2&memId=2", html);
         Assert.Contains("id=\"btnSubmit\"", html);
+
+        // A quote in a name stays inside the link's string, as the browser decodes the link.
+        Sql("UPDATE members SET MemberLastName = 'O''Brien' WHERE MemberID = 1;");
+        links = Uri.UnescapeDataString(WebUtility.HtmlDecode(await client.GetStringAsync(Page)));
+        Assert.Contains("UpdateSingleRow('1','Pending O\\u0027Brien');", links);
 
         Seed();
         html = await client.GetStringAsync(Page);
@@ -114,6 +120,7 @@ public class ApproveLoyaltyMemberTests
 
         string desc = await Post(html, ("__EVENTTARGET", "GridRedeem"), ("__EVENTARGUMENT", "Sort$MemberCode"));
         Assert.Equal("M033", Codes(desc)[0]);
+        Assert.Equal(new[] { "M003", "M002", "M001" }, Codes(await Post(desc, ("__EVENTTARGET", "GridRedeem"), ("__EVENTARGUMENT", "Page$2"))));
         string asc = await Post(desc, ("__EVENTTARGET", "GridRedeem"), ("__EVENTARGUMENT", "Sort$MemberCode"));
         Assert.Equal("M001", Codes(asc)[0]);
     }
