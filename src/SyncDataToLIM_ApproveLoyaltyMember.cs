@@ -275,7 +275,7 @@ public partial class SyncDataToLIM_ApproveLoyaltyMember : System.Web.UI.Page
     {
         GridRedeem.PageIndex = e.NewPageIndex;
         
-        showData(Convert.ToString(Session["sqlOption"]), e.NewPageIndex * 30, Convert.ToString(ViewState["sortExp"]), Convert.ToString(ViewState["sortOrder"]));
+        showData(Convert.ToString(Session["sqlOption"]), e.NewPageIndex * GridRedeem.PageSize, Convert.ToString(ViewState["sortExp"]), Convert.ToString(ViewState["sortOrder"]));
     }
 
     protected void GridRedeem_RowDataBound(object sender, GridViewRowEventArgs e)
