@@ -245,7 +245,6 @@ public partial class SyncDataToLIM_ApproveLoyaltyMember : System.Web.UI.Page
 
             dt = objDB.List(sqlCmd, Conn);
 
-            dv = new DataView();
             dv = dt.DefaultView;
             ViewState["sortExp"] = sortExp;
             if (sortExp != string.Empty)
@@ -344,7 +343,6 @@ public partial class SyncDataToLIM_ApproveLoyaltyMember : System.Web.UI.Page
         string sqlCmd = "";
         string result = "";
 
-        string authenStatus = "99";
         int rows = 0;
         int selectID = 0;
 
@@ -356,8 +354,6 @@ public partial class SyncDataToLIM_ApproveLoyaltyMember : System.Web.UI.Page
         #region Update Authen Status
         foreach (GridViewRow gRow in GridRedeem.Rows)
         {
-            DataRowView dr = (DataRowView)gRow.DataItem;
-
             rdApproved = ((RadioButton)gRow.Cells[8].FindControl("rdApprove")).Checked;
             rdCancel = ((RadioButton)gRow.Cells[9].FindControl("rdCancel")).Checked;
 
@@ -374,7 +370,7 @@ public partial class SyncDataToLIM_ApproveLoyaltyMember : System.Web.UI.Page
                 }
 
                 sqlCmd += "\r\n UPDATE loyaltymemberinfo SET AuthenStatus = " + selectID;
-                sqlCmd += "\r\n WHERE MemberID = " + gRow.Cells[0].Text.ToString() + ";";
+                sqlCmd += "\r\n WHERE MemberID = " + gRow.Cells[0].Text + ";";
 
             }
         }
@@ -447,7 +443,6 @@ public partial class SyncDataToLIM_ApproveLoyaltyMember : System.Web.UI.Page
             string sqlCmd = "";
             string result = "";
 
-            string authenStatus = "99";
             int rows = 0;
             int selectID = 0;
 
