@@ -392,8 +392,8 @@ public partial class SyncDataToLIM_ApproveLoyaltyMember : System.Web.UI.Page
                 }
 
                 string action = "http://" + System.Web.Configuration.WebConfigurationManager.AppSettings["LoyaltyServiceName"].ToString() + "/SyncMemberAuthenToLIM.aspx?action=0&RequestID=" + Guid.NewGuid().ToString();
-                string strResponse = string.Format(action, Request.Url.Authority);
-                HttpWebRequest httpRequest = (HttpWebRequest)WebRequest.Create(strResponse);
+                string strRequestUrl = string.Format(action, Request.Url.Authority);
+                HttpWebRequest httpRequest = (HttpWebRequest)WebRequest.Create(strRequestUrl);
                 httpRequest.Method = "POST";
                 httpRequest.ContentType = "application/x-www-form-urlencoded";
                 httpRequest.Credentials = CredentialCache.DefaultCredentials;
@@ -485,8 +485,8 @@ public partial class SyncDataToLIM_ApproveLoyaltyMember : System.Web.UI.Page
 
                     string action = "http://" + System.Web.Configuration.WebConfigurationManager.AppSettings["LoyaltyServiceName"].ToString()
                         + "/SyncMemberAuthenToLIM.aspx?action=1&RequestID=" + Guid.NewGuid().ToString() + "&MemberID=" + id;
-                    string strResponse = string.Format(action, "10.6.80.11");
-                    HttpWebRequest httpRequest = (HttpWebRequest)WebRequest.Create(strResponse);
+                    string strRequestUrl = string.Format(action, "10.6.80.11");
+                    HttpWebRequest httpRequest = (HttpWebRequest)WebRequest.Create(strRequestUrl);
                     httpRequest.Method = "POST";
                     httpRequest.ContentType = "application/x-www-form-urlencoded";
                     httpRequest.Credentials = CredentialCache.DefaultCredentials;
